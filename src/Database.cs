@@ -130,17 +130,15 @@ namespace Core
         /// </summary>
         /// <param name="sql">Sql query.</param>
         /// <param name="param">Parameters.</param>
-        public Task<int> ExecuteAsync(string sql, Object param)
+        public async Task<int> ExecuteAsync(string sql, Object param)
         {
-            Task<int> result;
+            int result;
 
             using (DbConnection)
             {
                 DbConnection.Open();
 
-                // The task is returned before it completes while the connection is disposed right
-                // after, so the operation can run against a closed connection.
-                result = DbConnection.ExecuteAsync(sql, param);
+                result = await DbConnection.ExecuteAsync(sql, param);
 
                 DbConnection.Close();
             }

@@ -26,7 +26,7 @@ namespace Core.Helpers
             {
 
                 MailMessage mail = new MailMessage();
-                SmtpClient smtp = new SmtpClient("smtp.gmail.com");
+                SmtpClient smtp = new SmtpClient(ConfigurationManager.AppSettings["smtpHost"] ?? "smtp.gmail.com");
 
                 mail.From = new MailAddress(smtpLogin);
                 mail.To.Add(addressee);
