@@ -3,7 +3,7 @@
 -- rows, so pages holds one row for each Enums.Page value.
 
 CREATE TABLE pages (
-    id INT NOT NULL PRIMARY KEY,
+    id INT NOT NULL,
     paragraph1 TEXT,
     paragraph2 TEXT,
     paragraph3 TEXT,

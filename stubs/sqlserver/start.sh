@@ -7,7 +7,7 @@
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 root=$(cd "$here/../.." && pwd)
-data=${BACKEND_DB_DIR:-/tmp/backend-mariadb}
+data=/tmp/backend-mariadb
 socket=$data/mysqld.sock
 client=(mariadb --protocol=socket --socket="$socket" -uroot)
 
