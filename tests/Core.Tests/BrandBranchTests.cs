@@ -42,7 +42,8 @@ namespace Core.Tests
             stored.RedirectLink = "https://pizza.example.com";
             stored.BranchesIds = new List<long> { other };
             Brand.Update(stored);
-            Assert.Equal(new[] { "Pizza", "https://pizza.example.com" }, new[] { Brand.Get(brand.Id).Title, Brand.Get(brand.Id).RedirectLink });
+            Brand updated = Brand.Get(brand.Id);
+            Assert.Equal(new[] { "Pizza", "https://pizza.example.com" }, new[] { updated.Title, updated.RedirectLink });
             Assert.Equal(brand.Id, Branch.Get(other).BrandId);
 
             Brand.Delete(brand.Id);

@@ -39,8 +39,9 @@ namespace Core.Tests
             stored.Title = "Grand opening";
             stored.TopicsIds = new List<long> { second };
             News.Update(stored);
-            Assert.Equal("Grand opening", News.Get(news.Id).Title);
-            Assert.Equal(new[] { second }, News.Get(news.Id).TopicsIds);
+            News updated = News.Get(news.Id);
+            Assert.Equal("Grand opening", updated.Title);
+            Assert.Equal(new[] { second }, updated.TopicsIds);
             Assert.Equal(0, News.Count(first));
 
             News.Delete(news.Id);
