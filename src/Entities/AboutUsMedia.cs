@@ -95,14 +95,14 @@ namespace Core.Entities
 
             foreach (var item in resultsAboutUsMedia)
             {
-                // Item.Media is null for a slider row whose media_id has no media row, and
-                // accessing Link then throws.
-                if(!String.IsNullOrEmpty(item.Media.Link))
+                // Item.Media is null for a slider row whose media_id has no media row, or whose
+                // media row was already matched to an earlier slider row; such a row is skipped.
+                if(!String.IsNullOrEmpty(item.Media?.Link))
                 {
                     string videoPlugTemplate = "https://img.youtube.com/vi/{0}/0.jpg";
-                    // The "v=" query value is taken as the video code. If "v=" is missing, IndexOf
-                    // returns -1 and +2 yields 1, so only the first character is dropped.
-                    String code = item.Media.Link.Substring(item.Media.Link.IndexOf("v=") + 2);
+                    // The "v=" query value is taken as the video code; a short link without "v="
+                    // gives its last path segment.
+                    String code = item.Media.Link.Contains("v=") ? item.Media.Link.Substring(item.Media.Link.IndexOf("v=") + 2) : item.Media.Link.Substring(item.Media.Link.LastIndexOf('/') + 1);
                     if(code.Contains("&"))
                         code = code.Substring(0, code.IndexOf("&"));
                     item.Media.VideoThumbnail = String.Format(videoPlugTemplate, code);

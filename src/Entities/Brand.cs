@@ -85,7 +85,8 @@ namespace Core.Entities
 
         /// <summary>
         /// Reads the brand row first, then its branch ids, over two separate connections. The
-        /// second step writes to the object returned by the first.
+        /// second step writes to the object returned by the first. Returns null when no brand has
+        /// the id.
         /// </summary>
         public static Brand Get(long id)
         {
@@ -94,6 +95,8 @@ namespace Core.Entities
             {
                 brand = db.Query<Brand>($"SELECT * FROM {TbName} WHERE id = @id;", new { id }).FirstOrDefault();
             }
+            if (brand == null)
+                return null;
             using (var db = new Database())
             {
                 brand.BranchesIds = db.Query<long>($"SELECT branch_id FROM brands_branches WHERE brand_id = @id;", new { id }).ToList();
@@ -146,7 +149,7 @@ namespace Core.Entities
         {
             using (var db = new Database())
             {
-                if (brand.BranchesIds.Count > 0)
+                if (brand.BranchesIds?.Count > 0)
                 {
                     var sbInsert = new System.Text.StringBuilder();
 

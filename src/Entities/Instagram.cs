@@ -79,9 +79,9 @@ namespace Core.Entities
                         str.Remove(str.Length - 2, 2);
                         str.Append(";");
                     }
-                    str.Append("INSERT INTO instagram(link, img_link, text, caption) VALUES");
+                    str.Append("INSERT INTO instagram(link, img_link, text, caption, is_video) VALUES");
                 }
-                str.Append($"('{Escape(photos[i].Link)}', '{Escape(photos[i].ImgLink)}', '{Escape(photos[i].Text)}', '{Escape(photos[i].Caption)}'), ");
+                str.Append($"(N'{Escape(photos[i].Link)}', N'{Escape(photos[i].ImgLink)}', N'{Escape(photos[i].Text)}', N'{Escape(photos[i].Caption)}', {(photos[i].IsVideo ? 1 : 0)}), ");
             }
             if (photos.Count > 0)
             {
@@ -95,8 +95,8 @@ namespace Core.Entities
         }
 
         /// <summary>
-        /// Doubles single quotes so that a value fits inside a SQL string literal. Null becomes an
-        /// empty string.
+        /// Doubles single quotes so that a value fits inside a Unicode (N'...') SQL string literal.
+        /// Null becomes an empty string.
         /// </summary>
         private static string Escape(string value) => (value ?? "").Replace("'", "''");
     }

@@ -62,7 +62,7 @@ namespace Core.Entities
                 {
                     string ytImgUrl = @"https://img.youtube.com/vi/{0}/0.jpg";
 
-                    string videoId = item.Link.Substring(item.Link.IndexOf("v=") + 2);
+                    string videoId = item.Link.Contains("v=") ? item.Link.Substring(item.Link.IndexOf("v=") + 2) : item.Link.Substring(item.Link.LastIndexOf('/') + 1);
 
                     if (videoId.Contains("&"))
                     {
@@ -93,7 +93,7 @@ namespace Core.Entities
                 {
                     string ytImgUrl = @"https://img.youtube.com/vi/{0}/0.jpg";
 
-                    string videoId = item.Link.Substring(item.Link.IndexOf("v=") + 2);
+                    string videoId = item.Link.Contains("v=") ? item.Link.Substring(item.Link.IndexOf("v=") + 2) : item.Link.Substring(item.Link.LastIndexOf('/') + 1);
 
                     if (videoId.Contains("&"))
                     {
@@ -120,7 +120,7 @@ namespace Core.Entities
                 {
                     string ytImgUrl = @"https://img.youtube.com/vi/{0}/0.jpg";
 
-                    string videoId = item.Link.Substring(item.Link.IndexOf("v=") + 2);
+                    string videoId = item.Link.Contains("v=") ? item.Link.Substring(item.Link.IndexOf("v=") + 2) : item.Link.Substring(item.Link.LastIndexOf('/') + 1);
 
                     if (videoId.Contains("&"))
                     {

@@ -63,13 +63,13 @@ namespace Core.Entities
             }
         }
         /// <summary>
-        /// Year filter for midnight of Jan 1 through midnight of Dec 31 of the given year, newest
-        /// first. A topicId of 0 skips the topic filter.
+        /// Year filter from Jan 1 00:00 through Dec 31 23:59:59 of the given year, newest first. A
+        /// topicId of 0 skips the topic filter.
         /// </summary>
         public static List<News> GetList(int year, long topicId)
         {
             var startDate = new DateTime(year, 1, 1);
-            var finishDate = new DateTime(year, 12, 31);
+            var finishDate = new DateTime(year, 12, 31, 23, 59, 59);
             using (var db = new Database())
             {
                 return db.Query<News>($"SELECT * FROM {TbName} WHERE publish_date BETWEEN @startDate AND @finishDate {(topicId != 0 ? "AND id IN (SELECT news_id FROM news_topics WHERE topic_id = @topicId)" : "")} ORDER BY publish_date DESC;", new { startDate, finishDate, topicId }).ToList();
@@ -83,6 +83,8 @@ namespace Core.Entities
             {
                 news = db.Query<News>($"SELECT * FROM {TbName} WHERE id = @id;", new { id }).FirstOrDefault();
             }
+            if (news == null)
+                return null;
             using (var db = new Database())
             {
                 news.TopicsIds = db.Query<long>($"SELECT topic_id FROM news_topics WHERE news_id = @id;", new { id }).ToList();
@@ -94,7 +96,7 @@ namespace Core.Entities
         {
             using (var db = new Database())
             {
-                if (news.TopicsIds.Count > 0)
+                if (news.TopicsIds?.Count > 0)
                 {
                     StringBuilder sbInsert = new StringBuilder();
 
@@ -175,7 +177,7 @@ namespace Core.Entities
         public static bool MoreNewsExist(int currentYear)
         {
             var startDate = new DateTime(currentYear - 1, 1, 1);
-            var finishDate = new DateTime(currentYear - 1, 12, 31);
+            var finishDate = new DateTime(currentYear - 1, 12, 31, 23, 59, 59);
             using (var db = new Database())
             {
                 return db.Query<long>($"SELECT COUNT(*) FROM {TbName} WHERE publish_date BETWEEN @startDate AND @finishDate;", new { startDate, finishDate }).FirstOrDefault() != 0;

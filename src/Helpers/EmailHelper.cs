@@ -18,15 +18,14 @@ namespace Core.Helpers
         /// <param name="filePaths">Attachment server filesystem paths (optional).</param>
         public static void Send(string addressee, string subject, string message, string[] filePaths = null)
         {
-            // Missing keys produce null, and the MailAddress constructor then throws; the catch
-            // below swallows that failure.
+            // Missing keys produce null, and the MailAddress constructor then throws to the caller.
             string smtpLogin = ConfigurationManager.AppSettings["smtpLogin"];
             string smtpPassword = ConfigurationManager.AppSettings["smtpPassword"];
             try
             {
 
-                MailMessage mail = new MailMessage();
-                SmtpClient smtp = new SmtpClient(ConfigurationManager.AppSettings["smtpHost"] ?? "smtp.gmail.com");
+                using MailMessage mail = new MailMessage();
+                using SmtpClient smtp = new SmtpClient(ConfigurationManager.AppSettings["smtpHost"] ?? "smtp.gmail.com");
 
                 mail.From = new MailAddress(smtpLogin);
                 mail.To.Add(addressee);
@@ -46,12 +45,11 @@ namespace Core.Helpers
                 smtp.Port = 587;
                 smtp.Credentials = new System.Net.NetworkCredential(smtpLogin, smtpPassword);
                 smtp.EnableSsl = true;
-                // All failures are swallowed, so the caller never learns whether the mail was
-                // sent.
                 smtp.Send(mail);
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }

@@ -50,12 +50,13 @@ namespace Core.Tests
         public void BulkInsertReplacesTheTableWithEveryPostQuotedAsWritten()
         {
             Instagram.Insert(new Instagram { Link = "stale" });
-            var photos = Enumerable.Range(0, 250).Select(i => new Instagram { Link = "p/" + i, ImgLink = i + ".jpg", Text = "it's #" + i, Caption = i == 0 ? null : "c'" + i }).ToList();
+            var photos = Enumerable.Range(0, 250).Select(i => new Instagram { Link = "p/" + i, ImgLink = i + ".jpg", Text = "it's #" + i, Caption = i == 0 ? null : "c'" + i, IsVideo = i % 2 == 1 }).ToList();
 
             Instagram.BulkInsert(photos);
 
             List<Instagram> stored = Instagram.GetList();
             Assert.Equal(photos.Select(p => p.Link), stored.Select(p => p.Link));
+            Assert.Equal(photos.Select(p => p.IsVideo), stored.Select(p => p.IsVideo));
             Assert.Equal("it's #249", stored[249].Text);
             Assert.Equal("c'100", stored[100].Caption);
             Assert.Equal("", stored[0].Caption);

@@ -53,6 +53,16 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void ABrandMayHaveNoBranchListAndAMissingIdGivesNull()
+        {
+            Brand brand = AddBrand("Alone", null);
+            Brand.Update(brand);
+
+            Assert.Empty(Brand.Get(brand.Id).BranchesIds);
+            Assert.Null(Brand.Get(-1));
+        }
+
+        [Fact]
         public void GetListAndCountFilterByBranchAndPageByLimit()
         {
             long branch = AddBranch("Shared st. 1");

@@ -109,9 +109,9 @@ namespace Core.Tests
         }
 
         [Fact]
-        public void SendWithAMissingAttachmentSendsNothingAndDoesNotThrow()
+        public void SendWithAMissingAttachmentSendsNothingAndThrows()
         {
-            EmailHelper.Send("guest@example.org", "Your inquiry", "Thank you.", new[] { Path.Combine(_folder, "missing.txt") });
+            Assert.Throws<FileNotFoundException>(() => EmailHelper.Send("guest@example.org", "Your inquiry", "Thank you.", new[] { Path.Combine(_folder, "missing.txt") }));
 
             Assert.Empty(_smtp.Messages);
         }

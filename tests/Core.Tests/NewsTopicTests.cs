@@ -50,6 +50,20 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void AnArticleMayHaveNoTopicListAndAMissingIdGivesNull()
+        {
+            long topic = AddTopic();
+            News news = AddNews("Untagged", new DateTime(2022, 3, 3), topic);
+            news.TopicsIds = null;
+            News.Update(news);
+            News.Insert(new News { Title = "Bare", PublishDate = new DateTime(2022, 3, 4) });
+
+            Assert.Empty(News.Get(news.Id).TopicsIds);
+            Assert.Equal("Bare", News.GetNextOne(news.PublishDate).Title);
+            Assert.Null(News.Get(-1));
+        }
+
+        [Fact]
         public void GetListFiltersByTopicSortsAndPages()
         {
             long topic = AddTopic();
@@ -68,7 +82,7 @@ namespace Core.Tests
         public void YearListsNeighboursAndMoreNewsExistFollowPublishDates()
         {
             long topic = AddTopic();
-            News first = AddNews("First", new DateTime(1995, 3, 1), topic), second = AddNews("Second", new DateTime(1995, 9, 1));
+            News first = AddNews("First", new DateTime(1995, 3, 1), topic), second = AddNews("Second", new DateTime(1995, 12, 31, 15, 0, 0));
             News later = AddNews("Later", new DateTime(1996, 1, 1), topic);
 
             Assert.Equal(new[] { second.Id, first.Id }, News.GetList(1995, 0).Select(n => n.Id));
