@@ -57,7 +57,7 @@ namespace Core
         /// <param name="totals">Count of query with SQL_CALC_FOUND_ROWS core rows.</param>
         public IEnumerable<T> Query<T>(string sql, object param, out long totals)
         {
-            IEnumerable<T> Result;
+            IEnumerable<T> result;
 
             // The using disposes the shared connection, so each Database instance supports only
             // one query; a second call fails on a disposed connection.
@@ -72,7 +72,7 @@ namespace Core
 
                     // The rows must be read before the count, because QueryMultiple result sets
                     // can only be consumed in order.
-                    Result = sqlResults.Read<T>();
+                    result = sqlResults.Read<T>();
                     // Single() throws unless the count query returns exactly one row.
                     totals = sqlResults.Read<long>().Single();
                 }
@@ -80,7 +80,7 @@ namespace Core
                 DbConnection.Close();
             }
 
-            return Result;
+            return result;
         }
         /// <summary>
         /// Executes DB query.
