@@ -108,10 +108,10 @@ namespace Core.Entities
         /// </summary>
         public static void Update(Page page)
         {
-                Page _page;
+            Page indexPage;
             using (var db = new Database())
             {
-                _page = db.Query<Page>($"SELECT * FROM pages WHERE id = 1", new { }).FirstOrDefault();
+                indexPage = db.Query<Page>($"SELECT * FROM pages WHERE id = 1", new { }).FirstOrDefault();
             }
             using (var db = new Database())
             {
@@ -145,10 +145,10 @@ namespace Core.Entities
                     backgroundOrig1 = page.BackgroundOriginalName1,
                     backgImg2 = page.BackgroundImage2,
                     backgroundOrig2 = page.BackgroundOriginalName2,
-                    fb = page.Id == Entities.Enums.Page.Index || page.Id == Enums.Page.Footer ? page.FacebookLink ?? "" : _page.FacebookLink ?? "",
-                    tw = page.Id == Entities.Enums.Page.Index || page.Id == Enums.Page.Footer ? page.TwitterLink ?? "" : _page.TwitterLink ?? "",
-                    inst = page.Id == Entities.Enums.Page.Index || page.Id == Enums.Page.Footer ? page.InstagramLink ?? "" : _page.InstagramLink ?? "",
-                    web = page.Id == Entities.Enums.Page.Index || page.Id == Enums.Page.Footer ? page.WebsiteLink ?? "" : _page.WebsiteLink ?? "",
+                    fb = page.Id == Enums.Page.Index || page.Id == Enums.Page.Footer ? page.FacebookLink ?? "" : indexPage.FacebookLink ?? "",
+                    tw = page.Id == Enums.Page.Index || page.Id == Enums.Page.Footer ? page.TwitterLink ?? "" : indexPage.TwitterLink ?? "",
+                    inst = page.Id == Enums.Page.Index || page.Id == Enums.Page.Footer ? page.InstagramLink ?? "" : indexPage.InstagramLink ?? "",
+                    web = page.Id == Enums.Page.Index || page.Id == Enums.Page.Footer ? page.WebsiteLink ?? "" : indexPage.WebsiteLink ?? "",
                     email1 = page.Email1,
                     email2 = page.Email2,
                     email3 = page.Email3,
@@ -253,8 +253,7 @@ namespace Core.Entities
 
         public static Page GetBrands()
         {
-            Page page = Page.Get(Enums.Page.Brands);
-            return page;
+            return Page.Get(Enums.Page.Brands);
         }
 
         /// <summary>
@@ -267,32 +266,27 @@ namespace Core.Entities
 
         public static Page GetNews()
         {
-            Page page = Page.Get(Enums.Page.News);
-            return page;
+            return Page.Get(Enums.Page.News);
         }
 
         public static Page GetAwards()
         {
-            Page page = Page.Get(Enums.Page.Awards);
-            return page;
+            return Page.Get(Enums.Page.Awards);
         }
 
         public static Page GetGallery()
         {
-            Page page = Page.Get(Enums.Page.Gallery);
-            return page;
+            return Page.Get(Enums.Page.Gallery);
         }
 
         public static Page GetInquire()
         {
-            Page page = Page.Get(Enums.Page.Inquire);
-            return page;
+            return Page.Get(Enums.Page.Inquire);
         }
 
         public static Page GetFooter()
         {
-            Page page = Page.Get(Enums.Page.Footer);
-            return page;
+            return Page.Get(Enums.Page.Footer);
         }
     }
 }
