@@ -99,13 +99,13 @@ namespace Core.Entities
                 // media row was already matched to an earlier slider row; such a row is skipped.
                 if(!String.IsNullOrEmpty(item.Media?.Link))
                 {
-                    string videoPlugTemplate = "https://img.youtube.com/vi/{0}/0.jpg";
+                    string ytImgUrl = "https://img.youtube.com/vi/{0}/0.jpg";
                     // The "v=" query value is taken as the video code; a short link without "v="
                     // gives its last path segment.
                     String code = item.Media.Link.Contains("v=") ? item.Media.Link.Substring(item.Media.Link.IndexOf("v=") + 2) : item.Media.Link.Substring(item.Media.Link.LastIndexOf('/') + 1);
                     if(code.Contains("&"))
                         code = code.Substring(0, code.IndexOf("&"));
-                    item.Media.VideoThumbnail = String.Format(videoPlugTemplate, code);
+                    item.Media.VideoThumbnail = String.Format(ytImgUrl, code);
                 }
             }
 
