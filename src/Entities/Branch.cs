@@ -268,7 +268,7 @@ namespace Core.Entities
             {
                 // Sorting by ShortAddress happens in memory after the query, not in SQL.
                 results = (from o in db.Query<Branch>(
-                    $"SELECT * FROM {TbName} WHERE brand_id = @brandId;", new {brandId}).ToList() orderby o.ShortAddress select o).ToList();
+                    $"SELECT * FROM {TbName} WHERE brand_id = @brandId;", new {brandId}) orderby o.ShortAddress select o).ToList();
             }
 
             return results;
