@@ -1,4 +1,3 @@
-using System;
 using System.Configuration;
 using System.Net.Mail;
 
@@ -21,36 +20,28 @@ namespace Core.Helpers
             // Missing keys produce null, and the MailAddress constructor then throws to the caller.
             string smtpLogin = ConfigurationManager.AppSettings["smtpLogin"];
             string smtpPassword = ConfigurationManager.AppSettings["smtpPassword"];
-            try
-            {
+            using MailMessage mail = new MailMessage();
+            using SmtpClient smtp = new SmtpClient(ConfigurationManager.AppSettings["smtpHost"] ?? "smtp.gmail.com");
 
-                using MailMessage mail = new MailMessage();
-                using SmtpClient smtp = new SmtpClient(ConfigurationManager.AppSettings["smtpHost"] ?? "smtp.gmail.com");
+            mail.From = new MailAddress(smtpLogin);
+            mail.To.Add(addressee);
+            mail.Subject = subject;
+            mail.Body = message;
 
-                mail.From = new MailAddress(smtpLogin);
-                mail.To.Add(addressee);
-                mail.Subject = subject;
-                mail.Body = message;
+            if (filePaths != null)
+                foreach (var path in filePaths)
+                {
+                    // Each attachment opens its file, and a missing path throws, which aborts
+                    // the whole send.
+                    Attachment attachment = new Attachment(path);
+                    mail.Attachments.Add(attachment);
+                }
 
-                if (filePaths != null)
-                    foreach (var path in filePaths)
-                    {
-                        // Each attachment opens its file, and a missing path throws, which aborts
-                        // the whole send.
-                        Attachment attachment = new Attachment(path);
-                        mail.Attachments.Add(attachment);
-                    }
-
-                // Port 587 with EnableSsl uses STARTTLS submission.
-                smtp.Port = 587;
-                smtp.Credentials = new System.Net.NetworkCredential(smtpLogin, smtpPassword);
-                smtp.EnableSsl = true;
-                smtp.Send(mail);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            // Port 587 with EnableSsl uses STARTTLS submission.
+            smtp.Port = 587;
+            smtp.Credentials = new System.Net.NetworkCredential(smtpLogin, smtpPassword);
+            smtp.EnableSsl = true;
+            smtp.Send(mail);
         }
     }
 }
